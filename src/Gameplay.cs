@@ -681,7 +681,7 @@ public class Gameplay : MonoBehaviour
 		m_clickRewardFactor = 1.0f;
 		// If the sheet value does not parse, TryParse sets the factor to 0, not 1.
 		float.TryParse(m_ballSheet.GetValue(1, "Rewards Factor"), out m_clickRewardFactor);
-		m_clickDamage = m_baseDamage + m_ownBalls[0];
+		m_clickDamage = m_baseDamage * m_ownBalls[0];
 		m_clickDamage *= 0.2f;
 
 		m_playerGoldText.text = PlayerGold.ToString();
