@@ -312,6 +312,7 @@ public class Gameplay : MonoBehaviour
 				m_ownBalls[FREE_BALL_INDEX] = 1;
                 ThowBall(FREE_BALL_INDEX);
 				m_itemController.GetItemEntry(FREE_BALL_INDEX).UpdateLevelInfo(1);
+				SaveProfile();
 				waitForRating = false;
 				m_ratePanel.SetActive(false);
 			} else if (m_awakePanel.activeSelf == true) {
@@ -622,7 +623,7 @@ public class Gameplay : MonoBehaviour
 			tutorialHand.SetActive(false);
 		}
 
-		GainExp(m_exp);
+		GainExp(0);
 		SaveProfile();
 
 		StartCoroutine (ActiveMonster ());

@@ -172,6 +172,8 @@ public class JobTests
 		Assert.False(m_scene.RatePanel.activeSelf);
 		Assert.Equal("Ball6", Scene.Live<BallController>().Single().name);
 		Assert.Equal("Ball 6 Lv:1 price 0 ", Shop(6));
+		Restart();
+		Assert.Equal("Ball6", Scene.Live<BallController>().Single().name);
 	}
 
 	[Fact]
@@ -210,12 +212,14 @@ public class JobTests
 	{
 		Start(10);
 		Run("cheatgold", "buy 1", "buy 0");
+		Tap(Shapes[0]);
 		Restart();
 		Assert.Equal("70 ", m_scene.GoldText.text);
 		Assert.Equal("Lv:10", m_scene.LevelText.text);
 		Assert.Equal("Ball1", Scene.Live<BallController>().Single().name);
-		Tap(Shapes[0]);
 		Assert.Equal(8, Exp(150));
+		Tap(Shapes[0]);
+		Assert.Equal(16, Exp(150));
 		PlayerPrefs.SetString("OwnBalls", "[0,3]");
 		Restart();
 		Assert.Empty(Scene.Live<BallController>());
