@@ -39,8 +39,14 @@ public class JobTests
 		StringWriter output = new StringWriter();
 		TextWriter console = Console.Out;
 		Console.SetOut(output);
-		action();
-		Console.SetOut(console);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
 		return output.ToString();
 	}
 
