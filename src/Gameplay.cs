@@ -119,15 +119,16 @@ public class Gameplay : MonoBehaviour
 		GainGold(awakeGoldEarn);
 		// Cleared so the same offline reward cannot be collected twice.
 		awakeGoldEarn = 0;
-		waitForCollect = true;
+		waitForCollect = IsNoAdsInAppPurchased() != true;
 		m_awakePanel.SetActive(false);
 	}
 
 	public void CollectGoldx2() {
+		bool adShown = IsNoAdsInAppPurchased() != true && HZIncentivizedAd.IsAvailable();
 		showVideoAds ();
 		GainGold(awakeGoldEarn * 2);
 		awakeGoldEarn = 0;
-		waitForCollect = true;
+		waitForCollect = adShown;
 		m_awakePanel.SetActive(false);
 	}
 
@@ -249,9 +250,9 @@ public class Gameplay : MonoBehaviour
 		showVideoAds();
 
 		// This adds to whatever time remains, so activating a running booster again extends it
-		// rather than restarting it.
-		m_boosterDurations[(int)type] += GameDefines.BOOSTER_DURATIONS[(int)type];
-		m_boosterCooldowns[(int)type] += GameDefines.BOOSTER_COOLDOWNS[(int)type];
+		// rather than restarting it. An idle timer (below zero) counts from zero.
+		m_boosterDurations[(int)type] = Math.Max(m_boosterDurations[(int)type], 0) + GameDefines.BOOSTER_DURATIONS[(int)type];
+		m_boosterCooldowns[(int)type] = Math.Max(m_boosterCooldowns[(int)type], 0) + GameDefines.BOOSTER_COOLDOWNS[(int)type];
 		SaveProfile();
 	}
 
@@ -280,7 +281,7 @@ public class Gameplay : MonoBehaviour
 				BigNumber number = 0;
 				BigNumber expPerSec = 1 * m_requireExp/1000 ;
 				number = (BigNumber)10 + expPerSec * awaketime;
-				// CollectGold and CollectGoldx2 set this before their ad. The next resume then
+				// CollectGold and CollectGoldx2 set this when they show an ad. The next resume then
 				// only closes the panel that the pause reopened, instead of offering another
 				// reward.
 				if (waitForCollect) {
@@ -360,8 +361,8 @@ public class Gameplay : MonoBehaviour
     public bool OnBuyBall(int ballId, BigNumber price)
 	{
 		List<int> temp = new List<int>();
-		// The free ball passes this check even without enough gold.
-		if (!UseGold(price) && ballId != FREE_BALL_INDEX)
+		// The free ball passes this check without paying until it is on the field.
+		if (!(ballId == FREE_BALL_INDEX && !m_activeBalls.ContainsKey(ballId)) && !UseGold(price))
 		{
 			return false;
 		}

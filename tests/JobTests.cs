@@ -171,13 +171,16 @@ public class JobTests
 	public void FreeBallComesAfterTheRatePanel()
 	{
 		Start();
-		Run("buy 6");
+		Run("cheatgold", "buy 6");
 		Assert.True(m_scene.RatePanel.activeSelf);
 		Assert.Empty(Scene.Live<BallController>());
 		Run("away 5");
 		Assert.False(m_scene.RatePanel.activeSelf);
 		Assert.Equal("Ball6", Scene.Live<BallController>().Single().name);
-		Assert.Equal("Ball 6 Lv:1 price 0 ", Shop(6));
+		// Once granted, it is upgraded for gold like any other ball.
+		Run("buy 6");
+		Assert.Equal("Ball 6 Lv:1 price 200 ", Shop(6));
+		Assert.Equal("100 ", m_scene.GoldText.text);
 		Restart();
 		Assert.Equal("Ball6", Scene.Live<BallController>().Single().name);
 	}
@@ -211,6 +214,12 @@ public class JobTests
 		Run("away 60", "away 60", "collect2");
 		Assert.Equal((reward * 3).ToString(), m_scene.GoldText.text);
 		Assert.False(m_scene.AwakePanel.activeSelf);
+		// Without an ad, the next return offers a new reward.
+		Output(m_scene.Gameplay.NoAds);
+		Run("away 60", "collect", "away 60");
+		Assert.True(m_scene.EarnedGold.gameObject.activeSelf);
+		Run("collect2", "away 60");
+		Assert.True(m_scene.EarnedGold.gameObject.activeSelf);
 	}
 
 	[Fact]
