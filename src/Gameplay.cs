@@ -124,8 +124,7 @@ public class Gameplay : MonoBehaviour
 	}
 
 	public void CollectGoldx2() {
-		bool adShown = IsNoAdsInAppPurchased() != true && HZIncentivizedAd.IsAvailable();
-		showVideoAds ();
+		bool adShown = showVideoAds ();
 		GainGold(awakeGoldEarn * 2);
 		awakeGoldEarn = 0;
 		waitForCollect = adShown;
@@ -362,7 +361,7 @@ public class Gameplay : MonoBehaviour
 	{
 		List<int> temp = new List<int>();
 		// The free ball passes this check without paying until it is on the field.
-		if (!(ballId == FREE_BALL_INDEX && !m_activeBalls.ContainsKey(ballId)) && !UseGold(price))
+		if ((ballId != FREE_BALL_INDEX || m_activeBalls.ContainsKey(ballId)) && !UseGold(price))
 		{
 			return false;
 		}
@@ -885,14 +884,16 @@ public class Gameplay : MonoBehaviour
 		}
 	}
 
-	void showVideoAds(){
+	bool showVideoAds(){
 		if(IsNoAdsInAppPurchased() != true){
 			if (HZIncentivizedAd.IsAvailable())
 			{
 				HZIncentivizedAd.Show();
+				return true;
 			}
 		}else{
 		}
+		return false;
 	}
 
 	public void HeyzapAd(){
