@@ -39,8 +39,8 @@ public class Gameplay : MonoBehaviour
 	[SerializeField] Canvas m_mainCanvas;
 	[SerializeField] RectTransform m_mapHolder;
 
-	Vector2 m_lutePos;
-	float m_lutingTime;
+	Vector2 m_tapPos;
+	float m_steeringTime;
 
 	Dictionary<int, BallController> m_activeBalls = new Dictionary<int, BallController>();
 	List<CustomShape> m_activeShapes = new List<CustomShape>();
@@ -204,12 +204,12 @@ public class Gameplay : MonoBehaviour
 			m_ownBalls[0] = 1;
 		}
 
-		JArray arrD = JArray.Parse(PlayerPrefs.GetString("BoosterCooldowns", "[]"));
-		if (arrD.Count() == m_boosterDurations.Length)
+		JArray arrCooldowns = JArray.Parse(PlayerPrefs.GetString("BoosterCooldowns", "[]"));
+		if (arrCooldowns.Count() == m_boosterDurations.Length)
 		{
 			for (int i=0; i<m_boosterCooldowns.Length; ++i)
 			{
-				m_boosterCooldowns[i] = (float)arrD[i];
+				m_boosterCooldowns[i] = (float)arrCooldowns[i];
 			}
 		}
 		else
@@ -221,12 +221,12 @@ public class Gameplay : MonoBehaviour
 		}
 
 
-		JArray arrC = JArray.Parse(PlayerPrefs.GetString("BoosterDurations", "[]"));
-		if (arrC.Count() == m_boosterDurations.Length)
+		JArray arrDurations = JArray.Parse(PlayerPrefs.GetString("BoosterDurations", "[]"));
+		if (arrDurations.Count() == m_boosterDurations.Length)
 		{
 			for (int i=0; i<m_boosterDurations.Length; ++i)
 			{
-				m_boosterDurations[i] = (float)arrC[i];
+				m_boosterDurations[i] = (float)arrDurations[i];
 			}
 		}
 		else
@@ -268,7 +268,7 @@ public class Gameplay : MonoBehaviour
 			// it a second time.
 			if (waitForRating) {
 				m_ownBalls[FREE_BALL_INDEX] = 1;
-                ThowBall(FREE_BALL_INDEX);
+                ThrowBall(FREE_BALL_INDEX);
 				m_itemController.GetItemEntry(FREE_BALL_INDEX).UpdateLevelInfo(1);
 				SaveProfile();
 				waitForRating = false;
@@ -310,7 +310,7 @@ public class Gameplay : MonoBehaviour
         } else  {
 			if (waitForRating) {
 				m_ownBalls[FREE_BALL_INDEX] = 1;
-                ThowBall(FREE_BALL_INDEX);
+                ThrowBall(FREE_BALL_INDEX);
 				m_itemController.GetItemEntry(FREE_BALL_INDEX).UpdateLevelInfo(1);
 				SaveProfile();
 				waitForRating = false;
@@ -368,16 +368,16 @@ public class Gameplay : MonoBehaviour
 
 		if (ballId > 0)
 		{
-			BallController balController = null;
+			BallController ballController = null;
 			if (m_activeBalls.ContainsKey(ballId))
 			{
-				balController = m_activeBalls[ballId];
+				ballController = m_activeBalls[ballId];
 				m_ownBalls[ballId]+=1;
 				BigNumber baseDamage = m_ballSheet.GetValue(ballId + 1, "Base DPS").Replace(",", string.Empty);
 				float rewardFactor = 1.0f;
 				float.TryParse(m_ballSheet.GetValue(ballId + 1, "Rewards Factor"), out rewardFactor);
 				baseDamage *= m_ownBalls[ballId];
-				balController.SetInfo(baseDamage, rewardFactor);
+				ballController.SetInfo(baseDamage, rewardFactor);
 			}
 			else
 			{
@@ -389,7 +389,7 @@ public class Gameplay : MonoBehaviour
 					return false;
 				} else {
 					m_ownBalls[ballId] = 1;
-                ThowBall(ballId);
+                ThrowBall(ballId);
 				}
 			}
 		}
@@ -448,10 +448,10 @@ public class Gameplay : MonoBehaviour
 		Vector2 newPos = MouseToCanvasPos(Input.mousePosition);
  		Vector3 p = Camera.main.ScreenToWorldPoint(new Vector3(ped.position.x, ped.position.y, Camera.main.nearClipPlane));
 	
-		m_lutingTime = 1.5f;
+		m_steeringTime = 1.5f;
 
 		// The tap point is stored relative to the map holder's local position.
-		m_lutePos = newPos - new Vector2(m_mapHolder.localPosition.x, m_mapHolder.localPosition.y);
+		m_tapPos = newPos - new Vector2(m_mapHolder.localPosition.x, m_mapHolder.localPosition.y);
 
 		var ray = Camera.main.ScreenPointToRay (Input.mousePosition);  
         RaycastHit2D hit = Physics2D.Raycast (ray.origin, ray.direction);
@@ -518,20 +518,20 @@ public class Gameplay : MonoBehaviour
 		PlayerPrefs.SetString("OwnBalls", arr.ToString());
 
 
-		JArray arrR = new JArray();
+		JArray arrCooldowns = new JArray();
 		for (int i=0; i<m_boosterCooldowns.Length; ++i)
 		{
-			arrR.Add(m_boosterCooldowns[i]);
+			arrCooldowns.Add(m_boosterCooldowns[i]);
 		}
-		PlayerPrefs.SetString("BoosterCooldowns", arrR.ToString());
+		PlayerPrefs.SetString("BoosterCooldowns", arrCooldowns.ToString());
 
 
-		JArray arrD = new JArray();
+		JArray arrDurations = new JArray();
 		for (int i=0; i<m_boosterDurations.Length; ++i)
 		{
-			arrD.Add(m_boosterDurations[i]);
+			arrDurations.Add(m_boosterDurations[i]);
 		}
-		PlayerPrefs.SetString("BoosterDurations", arrD.ToString());
+		PlayerPrefs.SetString("BoosterDurations", arrDurations.ToString());
 	}
 
 
@@ -596,7 +596,7 @@ public class Gameplay : MonoBehaviour
 			arr[n] = temp;
 		}
 
-		CustomShape customShape1 = null ;
+		CustomShape firstShape = null ;
 
 		for (int i=0; i<randomCount; ++i)
 		{
@@ -610,7 +610,7 @@ public class Gameplay : MonoBehaviour
 			// Required exp is the sum of all shapes' hit points, e.g. 11 shapes at 200 gives 2200.
 			m_requireExp += (BigNumber)hitPoint;
 			if (i == 0){
-				customShape1 = customShape;
+				firstShape = customShape;
 			}
 			m_activeShapes.Add(customShape);
 			// Shapes start almost invisible, and ActiveMonster scales them up one by one.
@@ -618,7 +618,7 @@ public class Gameplay : MonoBehaviour
 		}
 
 		if (m_level == 1 && m_exp == 0) {
-			Vector2 firstTarget = customShape1.GetComponent<RectTransform>().position;
+			Vector2 firstTarget = firstShape.GetComponent<RectTransform>().position;
 			tutorialHand.GetComponent<RectTransform>().position = firstTarget;
 			tutorialHand.SetActive(false);
 		}
@@ -673,7 +673,7 @@ public class Gameplay : MonoBehaviour
 		{
 			if (m_ownBalls[i] > 0)
 			{
-				ThowBall(i);
+				ThrowBall(i);
 			}
 		}
 
@@ -694,13 +694,13 @@ public class Gameplay : MonoBehaviour
 	/// </summary>
 	public Vector2 SteerToShape(Vector2 pos, Vector2 vel)
 	{
-		if (m_lutingTime <= 0.0f)
+		if (m_steeringTime <= 0.0f)
 		{
 			return vel;
 		}
 
 		Angle curAngle = Mathf.Atan2(vel.y, vel.x);
-		Vector2 centralVel = m_lutePos - pos;
+		Vector2 centralVel = m_tapPos - pos;
 		float centralDis = centralVel.magnitude;
 		// Guards the division below when the ball sits on the tap point.
 		if (centralDis <= 0.00001f)
@@ -718,7 +718,7 @@ public class Gameplay : MonoBehaviour
 		return centralVel / centralDis;
 	}
 
-	void ThowBall(int ballId)
+	void ThrowBall(int ballId)
 	{
 		BallController ball = m_activeBallPools.NewBall<BallController>(ballId);
 		// x falls in -200..199 because integer Random.Range excludes its max. The launch angle is
@@ -759,9 +759,9 @@ public class Gameplay : MonoBehaviour
 			SetLevel();
 		}
 
-		if (m_lutingTime >= 0f)
+		if (m_steeringTime >= 0f)
 		{
-			m_lutingTime -= Time.deltaTime;
+			m_steeringTime -= Time.deltaTime;
 		}
 
 		for (int i=0; i<4; ++i)
@@ -786,9 +786,9 @@ public class Gameplay : MonoBehaviour
 			
 			Vector3 p = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x,Input.mousePosition.y,Camera.main.nearClipPlane));
 
-			m_lutingTime = 1.5f;
+			m_steeringTime = 1.5f;
 
-			m_lutePos = newPos - new Vector2(m_mapHolder.localPosition.x, m_mapHolder.localPosition.y);
+			m_tapPos = newPos - new Vector2(m_mapHolder.localPosition.x, m_mapHolder.localPosition.y);
 
 			var ray = Camera.main.ScreenPointToRay (Input.mousePosition);  
 			RaycastHit2D hit = Physics2D.Raycast (ray.origin, ray.direction);
