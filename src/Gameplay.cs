@@ -180,10 +180,10 @@ public class Gameplay : MonoBehaviour
 
 	public void LoadProfile()
 	{
-		PlayerGold = (BigNumber)PlayerPrefs.GetString("PlayerGold", "0");
+		PlayerGold = PlayerPrefs.GetString("PlayerGold", "0");
 		
 		m_level = PlayerPrefs.GetInt("Level", 1);
-		m_exp = (BigNumber)PlayerPrefs.GetString("PlayerExp", "0");
+		m_exp = PlayerPrefs.GetString("PlayerExp", "0");
 		JArray arr = JArray.Parse(PlayerPrefs.GetString("OwnBalls", "[]"));
 		// The saved list must hold one entry per ball, NumberRow - 1 in all. Any other length,
 		// including the empty default, resets every ball to 0 and puts the tap ball (index 0) at
@@ -277,9 +277,8 @@ public class Gameplay : MonoBehaviour
 				// The offline reward is 10 plus a thousandth of the level's required exp for each
 				// second away. For example, requireExp 6000 and 60 s away gives 10 + 6 × 60 = 370.
 				double awaketime = Time.realtimeSinceStartup - lastOnlineTime;
-				BigNumber number = 0;
-				BigNumber expPerSec = 1 * m_requireExp/1000 ;
-				number = (BigNumber)10 + expPerSec * awaketime;
+				BigNumber expPerSec = m_requireExp/1000;
+				BigNumber number = 10 + expPerSec * awaketime;
 				// CollectGold and CollectGoldx2 set this when they show an ad. The next resume then
 				// only closes the panel that the pause reopened, instead of offering another
 				// reward.
@@ -317,9 +316,8 @@ public class Gameplay : MonoBehaviour
 				m_ratePanel.SetActive(false);
 			} else if (m_awakePanel.activeSelf == true) {
 				double awaketime = Time.realtimeSinceStartup - lastOnlineTime;
-				BigNumber number = 0;
-				BigNumber expPerSec = 1 * m_requireExp/1000 ;
-				number = (BigNumber)10 + expPerSec * awaketime;
+				BigNumber expPerSec = m_requireExp/1000;
+				BigNumber number = 10 + expPerSec * awaketime;
 				if (waitForCollect) {
 					m_awakePanel.SetActive(false);
 					waitForCollect = false;
@@ -346,7 +344,6 @@ public class Gameplay : MonoBehaviour
         double end = double.Parse(text);
         double result = 0;
         var delta = end/100;
-        result = 0;
         for(int i = 0;i < 99; i++){
             result += delta;
             textObject.text = Math.Round(result, 2)+lastWord;
@@ -359,7 +356,6 @@ public class Gameplay : MonoBehaviour
 
     public bool OnBuyBall(int ballId, BigNumber price)
 	{
-		List<int> temp = new List<int>();
 		// The free ball passes this check without paying until it is on the field.
 		if ((ballId != FREE_BALL_INDEX || m_activeBalls.ContainsKey(ballId)) && !UseGold(price))
 		{
@@ -442,11 +438,9 @@ public class Gameplay : MonoBehaviour
 
 	public void OnPointerDownDelegate(BaseEventData data)
 	{
-		PointerEventData ped = data as PointerEventData;
 		print("xzz  == OnPointerDownDelegate");
 		
 		Vector2 newPos = MouseToCanvasPos(Input.mousePosition);
- 		Vector3 p = Camera.main.ScreenToWorldPoint(new Vector3(ped.position.x, ped.position.y, Camera.main.nearClipPlane));
 	
 		m_steeringTime = 1.5f;
 
@@ -608,7 +602,7 @@ public class Gameplay : MonoBehaviour
 			customShape.SetInfo(hitPoint, reward);
 
 			// Required exp is the sum of all shapes' hit points, e.g. 11 shapes at 200 gives 2200.
-			m_requireExp += (BigNumber)hitPoint;
+			m_requireExp += hitPoint;
 			if (i == 0){
 				firstShape = customShape;
 			}
@@ -711,7 +705,7 @@ public class Gameplay : MonoBehaviour
 		centralAngle.Normalize();
 		// Tap points at relative angles from 0.45π to 1.55π count as behind the ball, and its
 		// velocity is left alone.
-		if ((float)centralAngle >= Mathf.PI * 0.45f && (float)centralAngle <= Mathf.PI * 1.55f)
+		if (centralAngle >= Mathf.PI * 0.45f && centralAngle <= Mathf.PI * 1.55f)
 		{
 			return vel;
 		}
@@ -726,8 +720,7 @@ public class Gameplay : MonoBehaviour
 		ball.rectTransform.anchoredPosition = new Vector2(UnityEngine.Random.Range(-200, 200), -200);
 
 		Angle angle = Angle.FromDeg(UnityEngine.Random.Range(0, 180));
-		Vector2 pos = new Vector2(Mathf.Cos(angle), Mathf.Sin(angle)) * VAR_BALL_SPEED;
-		ball.rigidbody2D.velocity = pos;
+		ball.rigidbody2D.velocity = new Vector2(Mathf.Cos(angle), Mathf.Sin(angle)) * VAR_BALL_SPEED;
 
 		// Dictionary.Add throws on a duplicate key, so a ball id must not already be on the field.
 		m_activeBalls.Add(ballId, ball);
@@ -784,8 +777,6 @@ public class Gameplay : MonoBehaviour
 		if(Input.GetMouseButtonDown(0)){
 			Vector2 newPos = MouseToCanvasPos(Input.mousePosition);
 			
-			Vector3 p = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x,Input.mousePosition.y,Camera.main.nearClipPlane));
-
 			m_steeringTime = 1.5f;
 
 			m_tapPos = newPos - new Vector2(m_mapHolder.localPosition.x, m_mapHolder.localPosition.y);

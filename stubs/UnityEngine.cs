@@ -144,13 +144,7 @@ namespace UnityEngine
 
 	public class Camera : Component
 	{
-		public float nearClipPlane = 0.3f;
 		public static Camera main { get { return FindObjectOfType<Camera>(); } }
-
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			return position;
-		}
 
 		public Ray ScreenPointToRay(Vector3 position)
 		{
@@ -374,6 +368,5 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData : BaseEventData
 	{
-		public Vector2 position;
 	}
 }
