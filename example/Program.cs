@@ -38,7 +38,7 @@ public static class Program
 					scene.Items.GetItemEntry(Index(words, 1, Scene.Live<ItemEntry>().Length)).OnBuy();
 					break;
 				case "boost":
-					scene.Boosting.OnBooster(Index(words, 1, 4));
+					scene.Boosting.OnBooster(Index(words, 1, game.boosterDurations.Length));
 					break;
 				case "hit":
 					GameObject ball = Find<BallController>("Ball" + Index(words, 1, int.MaxValue));

@@ -124,7 +124,7 @@ public class Scene
 			screen += " [" + obj.GetComponent<Text>().text + "]";
 		}
 		screen += "\n  boosters (s left / cooldown):";
-		for (int i = 0; i < 4; ++i)
+		for (int i = 0; i < Gameplay.boosterDurations.Length; ++i)
 		{
 			screen += " " + (BoosterType)i + " " + Gameplay.boosterDurations[i].ToString("0.00") + " / " + Gameplay.boosterCooldowns[i].ToString("0.00");
 		}

@@ -757,7 +757,7 @@ public class Gameplay : MonoBehaviour
 			m_steeringTime -= Time.deltaTime;
 		}
 
-		for (int i=0; i<4; ++i)
+		for (int i=0; i<m_boosterDurations.Length; ++i)
 		{
 			if (m_boosterDurations[i] >= 0)
 			{
