@@ -365,8 +365,4 @@ namespace UnityEngine.EventSystems
 	public class BaseEventData
 	{
 	}
-
-	public class PointerEventData : BaseEventData
-	{
-	}
 }

@@ -94,7 +94,7 @@ public class JobTests
 		Assert.Equal(4, Exp(4));
 		Assert.False(m_scene.TutorialHand.activeSelf);
 		Input.mousePosition = Shapes[0].transform.position;
-		m_scene.Gameplay.OnPointerDownDelegate(new PointerEventData());
+		m_scene.Gameplay.OnPointerDownDelegate(new BaseEventData());
 		Assert.Equal(8, Exp(4));
 		// Ten times the damage still gives no more exp than the shape's hit points.
 		Run("boost 0");
